@@ -1,0 +1,51 @@
+using DBShardTools.Core;
+using NUnit.Framework;
+using System;
+
+namespace DBShardTools.UnitTest
+{
+    [TestFixture]
+    public class ConfigServiceTest
+    {
+        [Test]
+        public void TestAddConnection()
+        {
+            IConfigService configService = new ConfigService();
+            Assert.IsTrue(configService.AddConnection("Test", "MySql", "localhost", 3306, "bklog", "root", "root"));
+            Assert.IsTrue(configService.AddConnection("Test2", "MySql", "localhost", 3306, "bklog", "root", "root"));
+        }
+
+        [Test]
+        public void TestSaveConnection()
+        {
+            IConfigService configService = new ConfigService();
+            Assert.IsTrue(configService.SaveConnection("Test", "MySql", "localhost", 3306, "bklog", "root", "root"));
+        }
+
+        [Test]
+        public void TestIsConnectionExists()
+        {
+            IConfigService configService = new ConfigService();
+            Assert.IsTrue(configService.IsConnectionExists("Test"));
+        }
+
+        [Test]
+        public void TestGetConnection()
+        {
+            IConfigService configService = new ConfigService();
+            var conn = configService.GetConnection("Test");
+            Assert.IsNotNull(conn);
+            Console.WriteLine("Id:{0},Name:{1}", conn.Id, conn.Name);
+
+        }
+
+        [Test]
+        public void TestGetConnections()
+        {
+            IConfigService configService = new ConfigService();
+            var conns = configService.GetConnections();
+            Assert.IsNotNull(conns);
+            Console.WriteLine(conns.Length);
+        }
+    }
+}
