@@ -16,6 +16,20 @@ namespace DBShardTools.Core {
         public const string ConnectionString = "Data Source=Config.db;Version=3";
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="ConfigService"/> class, creating the Connection table when it is missing.
+        /// </summary>
+        public ConfigService() {
+            using (IDbConnection conn = new SQLiteConnection(ConnectionString)) {
+                IDbCommand cmd = conn.CreateCommand();
+                conn.Open();
+
+                cmd.CommandText = @"create table if not exists Connection(Id integer primary key autoincrement,Name text not null unique,
+                                    DatabaseType text,Host text,Port integer,Database text,UserName text,Password text)";
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
         /// Adds the connection.
         /// </summary>
         /// <param name="name">The name.</param>
@@ -132,7 +146,7 @@ namespace DBShardTools.Core {
                 AddParameter(cmd, "@Name", name);
 
                 try {
-                    IDataReader re = cmd.ExecuteReader();
+                    using IDataReader re = cmd.ExecuteReader();
                     if (re.Read()) {
                         Connection c = new Connection();
                         c.Id = Convert.ToInt32(re["Id"]);
@@ -167,7 +181,7 @@ namespace DBShardTools.Core {
                 cmd.CommandText = sql;
                 List<IConnection> list = new List<IConnection>();
                 try {
-                    IDataReader re = cmd.ExecuteReader();
+                    using IDataReader re = cmd.ExecuteReader();
                     while (re.Read()) {
                         Connection c = new Connection();
                         c.Id = Convert.ToInt32(re["Id"]);

@@ -1,12 +1,19 @@
 using DBShardTools.Core;
 using NUnit.Framework;
 using System;
+using System.IO;
 
 namespace DBShardTools.UnitTest
 {
     [TestFixture]
     public class ConfigServiceTest
     {
+        [OneTimeSetUp]
+        public void StartFromNewConfigDb()
+        {
+            File.Delete("Config.db");
+        }
+
         [Test]
         public void TestAddConnection()
         {

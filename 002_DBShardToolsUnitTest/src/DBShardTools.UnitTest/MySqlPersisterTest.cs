@@ -15,7 +15,7 @@ namespace DBShardTools.UnitTest
             persister.Password = "root";
             persister.Database = "bklog";
             string ddl = persister.GetCreateTableDdl("operationlog");
-            Assert.IsNotNullOrEmpty(ddl);
+            Assert.That(ddl, Is.Not.Null.And.Not.Empty);
             Console.WriteLine(ddl);
         }
 
