@@ -54,5 +54,16 @@ namespace DBShardTools.UnitTest
             Assert.IsNotNull(conns);
             Console.WriteLine(conns.Length);
         }
+
+        [Test]
+        public void TestSaveConnectionUpdatesExisting()
+        {
+            IConfigService configService = new ConfigService();
+            Assert.IsTrue(configService.SaveConnection("Update", "MySql", "localhost", 3306, "bklog", "root", "root"));
+            Assert.IsTrue(configService.SaveConnection("Update", "Sql", "otherhost", 1433, "other", "sa", "secret"));
+            IConnection conn = configService.GetConnection("Update");
+            Assert.AreEqual(new object[] { "Sql", "otherhost", 1433, "other", "sa", "secret" },
+                new object[] { conn.DatabaseType, conn.Host, conn.Port, conn.Database, conn.UserName, conn.Password });
+        }
     }
 }
