@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
+using System.Security.Cryptography;
+using Microsoft.AspNetCore.DataProtection;
 
 namespace DBShardTools.Core {
     /// <summary>
@@ -14,6 +16,11 @@ namespace DBShardTools.Core {
         /// The connection string
         /// </summary>
         public const string ConnectionString = "Data Source=Config.db;Version=3";
+
+        /// <summary>
+        /// Protects the saved passwords, with keys kept in the user's profile, apart from Config.db
+        /// </summary>
+        private static readonly IDataProtector PasswordProtector = DataProtectionProvider.Create("DBShardTools").CreateProtector("ConfigService.Password");
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ConfigService"/> class, creating the Connection table when it is missing.
@@ -156,7 +163,7 @@ namespace DBShardTools.Core {
                         c.Port = Convert.ToInt32(re["Port"]);
                         c.Database = Convert.ToString(re["Database"]);
                         c.UserName = Convert.ToString(re["UserName"]);
-                        c.Password = Convert.ToString(re["Password"]);
+                        c.Password = UnprotectPassword(Convert.ToString(re["Password"]));
 
                         return c;
                     }
@@ -191,7 +198,7 @@ namespace DBShardTools.Core {
                         c.Port = Convert.ToInt32(re["Port"]);
                         c.Database = Convert.ToString(re["Database"]);
                         c.UserName = Convert.ToString(re["UserName"]);
-                        c.Password = Convert.ToString(re["Password"]);
+                        c.Password = UnprotectPassword(Convert.ToString(re["Password"]));
 
                         list.Add(c);
                     }
@@ -209,9 +216,18 @@ namespace DBShardTools.Core {
             AddParameter(cmd, "@Host", host);
             AddParameter(cmd, "@Port", port);
             AddParameter(cmd, "@UserName", userName);
-            AddParameter(cmd, "@Password", password);
+            AddParameter(cmd, "@Password", PasswordProtector.Protect(password ?? string.Empty));
             AddParameter(cmd, "@DatabaseType", databaseType);
             AddParameter(cmd, "@Database", database);
+        }
+
+        private static string UnprotectPassword(string password) {
+            try {
+                return PasswordProtector.Unprotect(password);
+            } catch (CryptographicException) {
+                // saved unprotected, before passwords were protected
+                return password;
+            }
         }
 
         private static void AddParameter(IDbCommand cmd, string name, object value) {

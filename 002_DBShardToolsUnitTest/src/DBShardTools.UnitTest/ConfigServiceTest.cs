@@ -1,6 +1,7 @@
 using DBShardTools.Core;
 using NUnit.Framework;
 using System;
+using System.Data.SQLite;
 using System.IO;
 
 namespace DBShardTools.UnitTest
@@ -64,6 +65,20 @@ namespace DBShardTools.UnitTest
             IConnection conn = configService.GetConnection("Update");
             Assert.AreEqual(new object[] { "Sql", "otherhost", 1433, "other", "sa", "secret" },
                 new object[] { conn.DatabaseType, conn.Host, conn.Port, conn.Database, conn.UserName, conn.Password });
+        }
+
+        [Test]
+        public void TestSaveConnectionProtectsPassword()
+        {
+            IConfigService configService = new ConfigService();
+            Assert.IsTrue(configService.SaveConnection("Protected", "MySql", "localhost", 3306, "bklog", "root", "secret"));
+            using (SQLiteConnection conn = new SQLiteConnection(ConfigService.ConnectionString))
+            {
+                conn.Open();
+                SQLiteCommand cmd = new SQLiteCommand("select Password from Connection where Name='Protected'", conn);
+                Assert.AreNotEqual("secret", cmd.ExecuteScalar());
+            }
+            Assert.AreEqual("secret", configService.GetConnection("Protected").Password);
         }
     }
 }
