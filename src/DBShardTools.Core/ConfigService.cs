@@ -180,7 +180,7 @@ namespace DBShardTools.Core {
         /// </summary>
         /// <returns></returns>
         public IConnection[] GetConnections() {
-            string sql = string.Format(@"select * from  Connection");
+            string sql = @"select * from  Connection";
             using (IDbConnection conn = new SQLiteConnection(ConnectionString)) {
                 IDbCommand cmd = conn.CreateCommand();
                 conn.Open();

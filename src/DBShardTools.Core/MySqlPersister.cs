@@ -85,7 +85,7 @@ namespace DBShardTools.Core {
         public override string[] GetTables() {
             List<string> list = new List<string>();
 
-            string sql = string.Format(@"show TABLES");
+            string sql = @"show TABLES";
             using (IDbConnection conn = GetConnection()) {
                 IDbCommand cmd = conn.CreateCommand();
                 conn.Open();
